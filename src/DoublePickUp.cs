@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class DoublePickUp : PickUp
+{
+    public const string target = "Multiplier";
+    protected override void OnPickup(Player player)
+    {
+        // Power and Duration use the purchased step indices, so the listing must have an entry for
+        // every reachable step.
+        ShopProgress progress = ShopController.THIS.ShopProgressData[target];
+        ShopItemData listing = ShopController.THIS.Listing[target];
+        player.SetMultiplier(
+            listing.Power[progress.Power].Value,
+            listing.Duration[progress.Duration].Value);
+        
+        Debug.Log("Multiplier Pickup");
+        base.OnPickup(player);
+    }
+}

@@ -1,0 +1,13 @@
+using Sirenix.OdinInspector;
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "SideObjectsData", menuName = "SideObjectsData", order = 0)]
+public class SideObjectsData : SerializedScriptableObject
+{
+    [Tooltip("UI sprite image")]
+    public Sprite Sprite;
+    /// <summary>
+    /// Integer range used for spawning; what the two components bound is not set here.
+    /// </summary>
+    public Vector2Int SpawnRange;
+}
