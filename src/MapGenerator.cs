@@ -124,6 +124,7 @@ public class MapGenerator : SerializedMonoBehaviour
 
 	private void AddLevel(int l)
 	{
+		GameObject chunkRoot;
 		// Checks the half-open range [from, to). Called with (l - 1, l + 1), it tests l - 1 and l.
 		bool _IsOcupied(int from, int to)
 		{
@@ -276,7 +277,7 @@ public class MapGenerator : SerializedMonoBehaviour
 
 		// Every spawn helper parents to chunkRoot, so destroying the chunk clears everything on
 		// that level.
-		var chunkRoot = new GameObject();
+		chunkRoot = new GameObject();
 		chunkRoot.name = $"Chunk level {l}";
 		chunkRoot.transform.SetParent(transform);
 
