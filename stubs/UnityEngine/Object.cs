@@ -114,6 +114,11 @@ namespace UnityEngine
         {
             var component = (Component)Activator.CreateInstance(type);
             component.gameObject = this;
+            // Serialized UnityEvent fields start empty, not null, as Unity's serializer makes them.
+            foreach (var field in type.GetFields().Where(f => f.FieldType == typeof(Events.UnityEvent) && f.GetValue(component) == null))
+            {
+                field.SetValue(component, new Events.UnityEvent());
+            }
             components.Add(component);
             if (transform != null) Engine.Refresh(this);
             return component;
