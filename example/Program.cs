@@ -88,14 +88,16 @@ public static class Program
         var sprite = player.GetComponent<SpriteRenderer>();
         Console.WriteLine($"height {scene.Hud.Text.text} | coins {scene.Shop.QoinAmountText.text} | sky limit {scene.Map.SkyLimitText.text}");
         Console.WriteLine($"player {(player.gameObject.activeSelf ? "shown" : "hidden")} at {player.transform.position}, speed {player.Speed}, sprite {sprite.sprite?.name}{(sprite.flipX ? " flipped" : "")}");
-        var powerUps = new[] { ("Jetpack", player.JetpackActive), ("Wings", player.WingsActive), ("Shield", player.ShieldActive), ("Magnet", player.MagnetActive), ("Multiplier", player.MultiplierActive) };
-        Console.WriteLine("power-ups: " + string.Join(" ", powerUps.Where(p => p.Item2).Select(p => p.Item1).DefaultIfEmpty("none")));
+        var active = new[] { ("Jetpack", player.JetpackActive), ("Wings", player.WingsActive), ("Shield", player.ShieldActive), ("Magnet", player.MagnetActive), ("Multiplier", player.MultiplierActive) };
+        Console.WriteLine("power-ups: " + string.Join(" ", active.Where(p => p.Item2).Select(p => p.Item1).DefaultIfEmpty("none")));
         var arrow = scene.Launcher.Arrow.transform;
         Console.WriteLine($"launcher state {scene.Launcher.State}, arrow angle {arrow.eulerAngles.z:F1}, scale {arrow.localScale.y:F2}");
         var audio = scene.Music.GetComponent<AudioSource>();
         Console.WriteLine($"music {audio.clip?.name ?? "none"} at volume {audio.volume:F2}");
         var levels = scene.Map.generatedObjects.Where(level => level.Value != null).Select(level => level.Key).ToList();
-        Console.WriteLine(levels.Any() ? $"chunk levels {levels.Min()} to {levels.Max()}" : "no chunk levels");
+        var powerUps = levels.SelectMany(level => scene.Map.generatedObjects[level].transform.Cast<Transform>()
+            .Where(t => t.GetComponent<PickUp>() != null && t.GetComponent<CoinPickup>() == null).Select(t => $"{t.name} on level {level}"));
+        Console.WriteLine(levels.Any() ? $"chunk levels {levels.Min()} to {levels.Max()}; power-ups {string.Join(", ", powerUps.DefaultIfEmpty("none"))}" : "no chunk levels");
         Console.WriteLine($"sky breached banner {(scene.Banner.activeSelf ? "shown" : "hidden")}");
         foreach (var row in scene.Shop.ListingScripts.Values)
         {

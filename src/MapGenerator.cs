@@ -209,11 +209,11 @@ public class MapGenerator : SerializedMonoBehaviour
 			
 			var data = inPowerUpData[Random.Range(0, inPowerUpData.Count)];
 
-			var rarity = ShopController.THIS.ShopProgressData[data.name].Rarity;
+			var rarity = ShopController.THIS.ShopProgressData[data.DataReference.Name].Rarity;
 
 			// The chance to spawn comes from the shop's rarity tier for the item the player has
 			// bought.
-			var prop = ShopController.THIS.Listing[data.name].Rarity[rarity].Value;
+			var prop = ShopController.THIS.Listing[data.DataReference.Name].Rarity[rarity].Value;
 			
 			if (Random.Range(0f, 1f) >= prop || l <= 15) return false;
 			if (_IsOcupied(l - 1, l + 1)) return false;
