@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -18,5 +19,17 @@ public class RuleTests : IDisposable
         Assert.Equal(-1, map.GetRandomWeightedIndex(new[] { 0f, -2f, float.NaN }));
         Assert.Equal(2, map.GetRandomWeightedIndex(new[] { 1f, 5f, float.PositiveInfinity }));
         Assert.Equal(1, map.GetRandomWeightedIndex(new[] { float.NaN, 2f, -3f, 0f }));
+    }
+
+    [Fact]
+    public void CoinWeightTakesTheFirstRangeHoldingTheHeightElseTheLastEntry()
+    {
+        var coin = new CoinData { Probability = new List<CoinDataProbability>
+        {
+            new CoinDataProbability { Range = new Vector2(0, 10), Weight = 1 },
+            new CoinDataProbability { Range = new Vector2(5, 20), Weight = 2 },
+        } };
+        Assert.Equal(1, coin.GetWeight(10));
+        Assert.Equal(2, coin.GetWeight(50));
     }
 }
