@@ -64,7 +64,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Component
         {
-            return Live.OfType<T>().FirstOrDefault(c => !c.destroyed && c.gameObject.activeInHierarchy);
+            return Live.OfType<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
         }
     }
 
@@ -77,7 +77,7 @@ namespace UnityEngine
         /// <summary>Also finds objects that are inactive.</summary>
         public static Object[] FindObjectsOfTypeAll(Type type)
         {
-            return Object.Live.Where(o => !o.destroyed && type.IsInstanceOfType(o)).ToArray();
+            return Object.Live.Where(type.IsInstanceOfType).ToArray();
         }
     }
 
