@@ -93,7 +93,7 @@ public static class Program
         var arrow = scene.Launcher.Arrow.transform;
         Console.WriteLine($"launcher state {scene.Launcher.State}, arrow angle {arrow.eulerAngles.z:F1}, scale {arrow.localScale.y:F2}");
         var audio = scene.Music.GetComponent<AudioSource>();
-        Console.WriteLine($"music {audio.clip?.name ?? "none"} at volume {audio.volume:F2}");
+        Console.WriteLine($"music {audio.clip?.name ?? "none"} at volume {audio.volume:F2}{(audio.isPlaying ? "" : ", ended")}");
         var levels = scene.Map.generatedObjects.Where(level => level.Value != null).Select(level => level.Key).ToList();
         var powerUps = levels.SelectMany(level => scene.Map.generatedObjects[level].transform.Cast<Transform>()
             .Where(t => t.GetComponent<PickUp>() != null && t.GetComponent<CoinPickup>() == null).Select(t => $"{t.name} on level {level}"));

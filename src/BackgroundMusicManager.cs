@@ -50,7 +50,8 @@ public class BackgroundMusicManager : SerializedMonoBehaviour
             _as.PlayOneShot(Main_1);
             _main1Playing = true;
             // The Invoke name must match the private method exactly, since it is looked up by
-            // string.
+            // string. An earlier run's hand-off is dropped so only this Main_1 schedules one.
+            CancelInvoke("FadeToMainv2");
             Invoke("FadeToMainv2", Main_1.length);
         });
     }
@@ -71,14 +72,15 @@ public class BackgroundMusicManager : SerializedMonoBehaviour
     }
     
     /// <summary>
-    /// Fades out over FadeDuration, swaps the clip, then fades back in to newVolume. loop does not
-    /// repeat a PlayOneShot clip.
+    /// Fades out over FadeDuration, swaps the clip, then fades back in to newVolume. The new clip
+    /// loops.
     /// </summary>
     private void FadeTwo(AudioClip newClip, float newVolume)
     {
         _as.DOFade(0, FadeDuration).OnComplete(() =>    {
             _as.Stop();
-            _as.PlayOneShot(newClip);
+            _as.clip = newClip;
+            _as.Play();
             _as.loop = true;
             _as.DOFade(newVolume, FadeDuration);
         });

@@ -14,6 +14,6 @@ public class Follow : SerializedMonoBehaviour
 
         // Keeps this object's own z so it stays on its depth layer while copying the target's x
         // and y.
-        transform.position = followTarget.transform.position + new Vector3(0, 0, transform.position.z);
+        transform.position = new Vector3(followTarget.transform.position.x, followTarget.transform.position.y, transform.position.z);
     }
 }

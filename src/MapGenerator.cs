@@ -310,6 +310,7 @@ public class MapGenerator : SerializedMonoBehaviour
 					throw new System.NotImplementedException();
 			}
 
+			if (makeBreak) break;
 		}
 	}
 
@@ -352,18 +353,20 @@ public class MapGenerator : SerializedMonoBehaviour
 
         float r = Random.value;
         float s = 0f;
+        int last = -1;
 
         for (i = 0; i < weights.Length; i++)
         {
             w = weights[i];
             if (float.IsNaN(w) || w <= 0f) continue;
 
+            last = i;
             s += w / t;
-            // Float rounding can leave s just under r, which makes this fall through to -1.
+            // Float rounding can leave s just under r; the last positive weight then takes it.
             if (s >= r) return i;
         }
 
-        return -1;
+        return last;
     }
 	
 

@@ -50,6 +50,7 @@ public class PlayerAnimator : SerializedMonoBehaviour
         }
         else
         {
+            spriteRenderer.sprite = IdleSprite;
             foreach (float key in SpriteThreshold.Keys)
             {
                 float threshold = Mathf.Abs(player.CurrentSpeed.x);

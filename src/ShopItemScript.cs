@@ -49,8 +49,9 @@ public class ShopItemScript : SerializedMonoBehaviour
             group.ButtonText = group.GameObject.GetComponentInChildren<TMP_Text>();
             group.Slider = group.GameObject.GetComponentInChildren<Slider>();
             group.Slider.minValue = 0;
-            // The slider spans 0 to the offer count. When maximized it is filled to this max.
-            group.Slider.maxValue = offers.Count;
+            // The slider spans the levels, 0 to the offer count minus one. When maximized it is
+            // filled to this max.
+            group.Slider.maxValue = offers.Count - 1;
             return group;
         }
 

@@ -58,8 +58,10 @@ public class TheSkyBreaker : SerializedMonoBehaviour
             // Only the x of GlobalOffset is scaled per child. For example an offset of (4, 2, 0)
             // with factor -1 sends that piece to (-4, 2, 0) relative to its start.
             Vector3 translation = Vector3.Scale(GlobalOffset, new Vector3(RandomizationOffsets[i], 1f, 1f));
-            // Simple shatter effect with jump, scale and rotate tweens
-            part.DOLocalJump(part.localPosition + translation, JumpPowers[i], 1, TweenDuration).SetEase(Ease.InOutQuad).OnComplete(() => OnSkyBroken.Invoke());
+            // Simple shatter effect with jump, scale and rotate tweens; the first piece's jump tells
+            // once that the sky is broken.
+            var jump = part.DOLocalJump(part.localPosition + translation, JumpPowers[i], 1, TweenDuration).SetEase(Ease.InOutQuad);
+            if (i == 0) jump.OnComplete(() => OnSkyBroken.Invoke());
             part.DOScale(0, TweenDuration).SetEase(Ease.InOutQuad);
             part.DORotate(new Vector3(Random.Range(0f, 380f), Random.Range(0f, 380f), 0f), TweenDuration)
                 .SetEase(Ease.InOutQuad);

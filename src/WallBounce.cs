@@ -15,8 +15,8 @@ public class WallBounce : SerializedMonoBehaviour
         var player = collision.gameObject.GetComponent<Player>();
         if (player == null) return;
         var direction = collision.gameObject.transform.position.x - transform.position.x;
-        // Reduces the offset to +1 or -1. If the x positions are equal this divides zero by zero.
-        direction /= Mathf.Abs(direction);
+        // Reduces the offset to +1 or -1. If the x positions are equal it pushes to +1.
+        direction = Mathf.Sign(direction);
         player.Push(direction * Strength);
         
         var anim = player.GetComponent<PlayerAnimator>();

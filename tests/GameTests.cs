@@ -73,7 +73,8 @@ public class GameTests : IDisposable
     public void MapMakesLevelsAheadRemovesThemBehindAndWeighsCoinsByHeight()
     {
         var map = scene.Map;
-        map.QoinProbability = map.SideProbability = 1;
+        map.QoinProbability = 1;
+        map.SideProbability = 0;
         map.coinData[0].Probability[1].Weight = map.coinData[1].Probability[0].Weight = 0;
         Run("play", "wait 0.1");
         var levels = map.generatedObjects;
@@ -82,8 +83,12 @@ public class GameTests : IDisposable
         Assert.Equal(Enumerable.Range(14, 16), levels.Keys.Where(l => levels[l] != null).OrderBy(l => l));
         Assert.Equal("Copper", levels[14].GetComponentInChildren<CoinPickup>().GetComponent<SpriteRenderer>().sprite.name);
         Assert.Equal("Gold", levels[28].GetComponentInChildren<CoinPickup>().GetComponent<SpriteRenderer>().sprite.name);
-        Assert.Contains(Enumerable.Range(16, 14), l => levels[l].GetComponentInChildren<BalconyKiller>() != null);
-        Assert.DoesNotContain(Enumerable.Range(14, 2), l => levels[l].GetComponentInChildren<BalconyKiller>() != null);
+        map.QoinProbability = 0;
+        map.SideProbability = 1;
+        Run("play", "wait 0.1");
+        Climb(41f);
+        levels = map.generatedObjects;
+        Assert.All(Enumerable.Range(8, 16), l => Assert.Equal(l > 15, levels[l].GetComponentInChildren<BalconyKiller>() != null));
     }
 
     [Fact]
@@ -193,6 +198,8 @@ public class GameTests : IDisposable
     {
         var part = scene.Sky.transform.Cast<Transform>().First();
         var rest = part.localPosition;
+        var breaks = 0;
+        scene.Sky.OnSkyBroken.AddListener(() => breaks++);
         scene.Player.transform.position = new Vector3(0, 58, 0);
         Run("wait 0.1");
         scene.Player.transform.position = new Vector3(0, 60, 0);
@@ -200,6 +207,7 @@ public class GameTests : IDisposable
         Assert.False(scene.Player.gameObject.activeSelf);
         Assert.Equal(1, scene.GameMaster.CurrentLevel);
         Assert.True(scene.Banner.activeSelf);
+        Assert.Equal(1, breaks);
         Assert.Equal(Vector3.zero, part.localScale);
         Assert.NotEqual(rest, part.localPosition);
         Assert.Equal("Death", Music.clip.name);
@@ -223,7 +231,7 @@ public class GameTests : IDisposable
         Run("buy Wings Power", "buy Wings Duration");
         Assert.Equal(50, shop.QoinAmount);
         Assert.Equal("Power maximized", wings.Power.ButtonText.text);
-        Assert.Equal(2, wings.Power.Slider.value);
+        Assert.Equal(1, wings.Power.Slider.value);
         Assert.False(wings.Power.Button.interactable || wings.Duration.Button.interactable);
         shop.IncresePower(wings.Data);
         shop.IncresePower(shop.Listing["Magnet"]);
@@ -244,6 +252,8 @@ public class GameTests : IDisposable
         Near(0.7, Music.volume);
         Run("menu FadeToGame", "wait 1", "shop", "wait 9");
         Assert.Equal("Shop", Music.clip.name);
+        Run("wait 12");
+        Assert.True(Music.isPlaying);
     }
 
     [Fact]

@@ -14,14 +14,22 @@ namespace UnityEngine
         public float length;
     }
 
-    /// <summary>No sound device: it keeps the clip it is playing.</summary>
+    /// <summary>
+    /// No sound device: it keeps the clip it is playing. A one-shot ends after the clip's length;
+    /// Play repeats the clip while loop is set.
+    /// </summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public float volume = 1;
         public bool loop;
+        bool oneShot;
+        float end;
 
-        public void PlayOneShot(AudioClip clip) => this.clip = clip;
+        public bool isPlaying => clip != null && ((loop && !oneShot) || Time.time < end);
+
+        public void Play() => (oneShot, end) = (false, Time.time + clip.length);
+        public void PlayOneShot(AudioClip clip) => (this.clip, oneShot, end) = (clip, true, Time.time + clip.length);
         public void Stop() => clip = null;
     }
 

@@ -95,6 +95,8 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Abs(float f) => Math.Abs(f);
+        /// <summary>1 for zero and above, else -1.</summary>
+        public static float Sign(float f) => f >= 0 ? 1 : -1;
         public static int Min(int a, int b) => Math.Min(a, b);
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
     }

@@ -189,6 +189,12 @@ namespace UnityEngine
         {
             Engine.Invokes.Add((this, methodName, Time.time + time));
         }
+
+        /// <summary>Drops this script's pending Invokes of the named method.</summary>
+        public void CancelInvoke(string methodName)
+        {
+            Engine.Invokes.RemoveAll(i => i.target == this && i.method == methodName);
+        }
     }
 
     public class Transform : Component, IEnumerable
