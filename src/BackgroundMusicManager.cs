@@ -62,20 +62,20 @@ public class BackgroundMusicManager : SerializedMonoBehaviour
         // Clearing the flag cancels the pending Main_2 hand-off, which would otherwise override
         // the shop track.
         _main1Playing = false;
-        FadeTwo(Shop, ShopVolume);
+        FadeTo(Shop, ShopVolume);
     }
 
     [ContextMenu("FadeToSkyLimitReached")]
     public void FadeToSkyLimitReached() {
         _main1Playing = false;
-        FadeTwo(Death, DeathVolume);
+        FadeTo(Death, DeathVolume);
     }
     
     /// <summary>
     /// Fades out over FadeDuration, swaps the clip, then fades back in to newVolume. The new clip
     /// loops.
     /// </summary>
-    private void FadeTwo(AudioClip newClip, float newVolume)
+    private void FadeTo(AudioClip newClip, float newVolume)
     {
         _as.DOFade(0, FadeDuration).OnComplete(() =>    {
             _as.Stop();
@@ -94,7 +94,7 @@ public class BackgroundMusicManager : SerializedMonoBehaviour
         if (_main1Playing)
         {
             _main1Playing = false;
-            FadeTwo(Main_2, Main_2Volume);
+            FadeTo(Main_2, Main_2Volume);
         }
     }
 }
