@@ -56,7 +56,7 @@ public class ShopController : SerializedMonoBehaviour
     private void Awake()
     {
         // Touching THIS caches the singleton before other code asks for it.
-        var dummy = THIS;
+        _ = THIS;
         ListingScripts = new Dictionary<string, ShopItemScript>();
         Listing = new Dictionary<string, ShopItemData>();
 
@@ -147,14 +147,14 @@ public class ShopController : SerializedMonoBehaviour
     /// </summary>
     public void IncresePower(ShopItemData data)
     {
-        var AmountPowerLevels = ShopProgressData[data.Name].Power;
-        if (AmountPowerLevels + 1 >= data.Power.Count)
+        var level = ShopProgressData[data.Name].Power;
+        if (level + 1 >= data.Power.Count)
         {
             Debug.LogError("Progressing is not possible");
             return;
         }
 
-        var offer = data.Power[AmountPowerLevels + 1];
+        var offer = data.Power[level + 1];
 
         if (offer.Price > QoinAmount)
         {
@@ -175,14 +175,14 @@ public class ShopController : SerializedMonoBehaviour
 
     public void IncreseDuration(ShopItemData data)
     {
-        var AmountPowerLevels = ShopProgressData[data.Name].Duration;
-        if (AmountPowerLevels + 1 >= data.Duration.Count)
+        var level = ShopProgressData[data.Name].Duration;
+        if (level + 1 >= data.Duration.Count)
         {
             Debug.LogError("Progressing is not possible");
             return;
         }
 
-        var offer = data.Duration[AmountPowerLevels + 1];
+        var offer = data.Duration[level + 1];
         if (offer.Price > QoinAmount)
         {
             Debug.LogError("Progressing is not possible");
@@ -201,14 +201,14 @@ public class ShopController : SerializedMonoBehaviour
     
     public void IncreseRarity(ShopItemData data)
     {
-        var AmountPowerLevels = ShopProgressData[data.Name].Rarity;
-        if (AmountPowerLevels + 1 >= data.Rarity.Count)
+        var level = ShopProgressData[data.Name].Rarity;
+        if (level + 1 >= data.Rarity.Count)
         {
             Debug.LogError("Progressing is not possible");
             return;
         }
 
-        var offer = data.Rarity[AmountPowerLevels + 1];
+        var offer = data.Rarity[level + 1];
         
         if (offer.Price > QoinAmount)
         {
