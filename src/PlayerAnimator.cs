@@ -41,8 +41,8 @@ public class PlayerAnimator : SerializedMonoBehaviour
             spriteRenderer.sprite = SuperSpeedSprite;
             // The lean is the fraction of maximum horizontal speed. At half of MaxSpeed.x, the
             // sprite tilts by half of MaxSuperSpeedAngle.
-            float angle = player.CurrentSpeed.x / player.MaxSpeed.x;
-            transform.eulerAngles = new Vector3(0, 0, -angle * MaxSuperSpeedAngle);
+            float lean = player.CurrentSpeed.x / player.MaxSpeed.x;
+            transform.eulerAngles = new Vector3(0, 0, -lean * MaxSuperSpeedAngle);
         }
         else if (player.CurrentSpeed.y < 0)
         {
@@ -53,8 +53,8 @@ public class PlayerAnimator : SerializedMonoBehaviour
             spriteRenderer.sprite = IdleSprite;
             foreach (float key in SpriteThreshold.Keys)
             {
-                float threshold = Mathf.Abs(player.CurrentSpeed.x);
-                if (threshold > key)
+                float speed = Mathf.Abs(player.CurrentSpeed.x);
+                if (speed > key)
                 {
                     spriteRenderer.sprite = SpriteThreshold[key];
                 }
