@@ -33,8 +33,8 @@ public class PeopleLauncher : SerializedMonoBehaviour
 
     private void Awake() {
         // Starts the arrow at mid scale, which is where the power swing begins.
-        float h = (MaxScale + MinScale)/2;
-        Arrow.transform.localScale = new Vector3(h, h, h);
+        float midScale = (MaxScale + MinScale)/2;
+        Arrow.transform.localScale = new Vector3(midScale, midScale, midScale);
     }
 
     public void OnLaunch(InputAction.CallbackContext context) {
