@@ -187,9 +187,8 @@ public class MapGenerator : SerializedMonoBehaviour
 				{
 					if (GroupData.Pattern[x, y])
 					{
-						// Returns -1 when no weight is usable, and coinData[-1] would then throw.
-						var c_i = GetRandomWeightedIndex(_Weights);
-						var _Coin = coinData[c_i];
+						// GetRandomWeightedIndex returns -1 when no weight is usable; coinData[-1] throws.
+						var _Coin = coinData[GetRandomWeightedIndex(_Weights)];
 						var _Obj = Instantiate(coinPrefab);
 						_Obj.transform.SetParent(chunkRoot.transform);
 						_Obj.transform.localPosition = new Vector3((x * (1f / 2f)) - 6f + _Offset, -y * (1f / 2f), 0f);
@@ -213,9 +212,9 @@ public class MapGenerator : SerializedMonoBehaviour
 
 			// The chance to spawn comes from the shop's rarity tier for the item the player has
 			// bought.
-			var prop = ShopController.THIS.Listing[data.DataReference.Name].Rarity[rarity].Value;
+			var probability = ShopController.THIS.Listing[data.DataReference.Name].Rarity[rarity].Value;
 			
-			if (Random.Range(0f, 1f) >= prop || l <= 15) return false;
+			if (Random.Range(0f, 1f) >= probability || l <= 15) return false;
 			if (_IsOcupied(l - 1, l + 1)) return false;
 
 
