@@ -102,7 +102,7 @@ public class ShopItemScript : SerializedMonoBehaviour
 
         if (offerIndex < offers.Count)
         {
-            var offer = offers?.GetOrDefault(offerIndex);
+            var offer = offers.GetOrDefault(offerIndex);
             group.ButtonText.text = $"{group.Name} - {offer.Price}  <sprite=0>";
             // offerIndex is next level, so the slider shows the owned level.
             group.Slider.value = offerIndex - 1;
