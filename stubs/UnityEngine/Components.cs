@@ -1,6 +1,6 @@
 // Stand-in for Unity's built-in assets, components and script attributes (Sprite, AudioClip,
 // AudioSource, SpriteRenderer, Collider2D, Rigidbody2D, RequireComponent, CreateAssetMenu, Tooltip,
-// ContextMenu, DefaultExecutionOrder, FormerlySerializedAs). Not Unity: nothing is drawn or heard.
+// ContextMenu, DefaultExecutionOrder). Not Unity: nothing is drawn or heard.
 using System;
 
 namespace UnityEngine
@@ -78,13 +78,5 @@ namespace UnityEngine
     {
         public readonly int order;
         public DefaultExecutionOrder(int order) => this.order = order;
-    }
-}
-
-namespace UnityEngine.Serialization
-{
-    public class FormerlySerializedAs : Attribute
-    {
-        public FormerlySerializedAs(string oldName) { }
     }
 }
